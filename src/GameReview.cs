@@ -36,7 +36,7 @@ public class GameReview : MonoBehaviour
         {
             TimeSpan timeDifference = DateTime.Now.Subtract(PlayerPrefsController.InstallDate); 
             // The activePopup check stops a second popup from opening while one is still showing.
-            if (timeDifference.Minutes >= 12 && activePopup == null)
+            if (timeDifference.TotalMinutes >= 12 && activePopup == null)
             {
                 activePopup = PopupSystem.Instance.ShowPopup(PopupTypes.OkCancel, "", "LikeLudoStars", false, "star", "Sure", false, Rate, CancelRate);
             }

@@ -9,15 +9,14 @@ public static class JsonHelper
     public static List<T> FromJson<T>(string json)
     {
         Wrapper<T> wrapper = JsonUtility.FromJson<Wrapper<T>>(json);
-        // Only the ItemsList field is read, so files must be written through the List overload.
+        // Only the ItemsList field is read; both ToJson overloads fill it.
         return wrapper.ItemsList;
     }
 
     public static string ToJson<T>(T[] array)
     {
         Wrapper<T> wrapper = new Wrapper<T>();
-        // This array overload fills Items, which FromJson does not read.
-        wrapper.Items = array;
+        wrapper.ItemsList = new List<T>(array);
 
         return JsonUtility.ToJson(wrapper, true);
     }

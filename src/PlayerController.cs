@@ -56,9 +56,8 @@ public class PlayerController : MonoBehaviour
             RollManager.Instance.dice_IMG = dice;
             dice.color = Color.white;
 
-            // The check reads the dice object but the button goes on its parent, so a repeat call
-            // still passes and would add a second button.
-            if (!dice.gameObject.GetComponent<Button>())
+            // The button goes on the dice's parent, so a repeat call finds it there and adds no second one.
+            if (!dice.transform.parent.gameObject.GetComponent<Button>())
             {
                 {
                     Button roll_BTN = dice.transform.parent.gameObject.AddComponent<Button>();

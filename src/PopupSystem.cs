@@ -63,7 +63,7 @@ public class PopupSystem : MonoBehaviour
     #region Public Methods
 
     // Info, Warning, Error, Slow Connection, Earned Gem
-    public Popup ShowPopup(PopupTypes popupType, string keyOrText, bool isText)
+    public Popup ShowPopup(PopupTypes popupType, string keyOrText = "", bool isText = false)
     {
         // Only Info, Warning, Error, SlowConnection and EarnedGem are handled here; any other type
         // leaves popup holding the previous instance (or null), so the text lands on an old popup.
@@ -123,7 +123,7 @@ public class PopupSystem : MonoBehaviour
     }
 
     // OkCancel, Ok, OkCancelNoPic, OkNoPic
-    public Popup ShowPopup(PopupTypes popupType, string title, string keyOrText, bool isText, string resourcesImgName, string okBtnText, bool enableBackBtn, System.Action okCallback, System.Action cancelCallback)
+    public Popup ShowPopup(PopupTypes popupType, string title, string keyOrText, bool isText = false, string resourcesImgName = null, string okBtnText = null, bool enableBackBtn = false, System.Action okCallback = null, System.Action cancelCallback = null)
     {
         // Handles OkCancel, Ok, OkCancelNoPic, OkNoPic and NoBtns; other types reuse whatever
         // popup was last created.

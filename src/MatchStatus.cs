@@ -1,0 +1,7 @@
+public enum MatchStatus
+{
+    idle,
+    searching,
+    Found,
+    Running
+}
