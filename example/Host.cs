@@ -31,9 +31,9 @@ public static class Host
 
     /// <summary>
     /// Rami challenges; the player accepts with the bet; the server finds the match, the player on
-    /// peer 1 and Rami on peer 2, and the game scene loads.
+    /// peer 1 and Rami on peer 2 (Rami first in the match unless localFirst), and the game scene loads.
     /// </summary>
-    public static void StartFriendsMatch(int bet)
+    public static void StartFriendsMatch(int bet, bool localFirst = true)
     {
         GameSparksServer.SendScriptMessage("FriendMatchRequest", new Dictionary<string, object> { { "senderId", "user-2" }, { "displayName", "Rami" } });
         EngineHost.RunUntil(() => LastPopup());
@@ -42,7 +42,7 @@ public static class Host
         EngineHost.Click(MatchController.Instance.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "Bet " + bet));
         var found = new MatchFoundMessage { Host = "localhost", Port = 7000, AccessToken = "match-1", MatchId = "match-1" };
         found.Participants.Add(new MatchFoundMessage.Participant { Id = "user-1", DisplayName = "Sami", PeerId = 1 });
-        found.Participants.Add(new MatchFoundMessage.Participant { Id = "user-2", DisplayName = "Rami", PeerId = 2 });
+        found.Participants.Insert(localFirst ? 1 : 0, new MatchFoundMessage.Participant { Id = "user-2", DisplayName = "Rami", PeerId = 2 });
         GameSparksServer.SendMatchFound(found);
         EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "2 - Game");
     }

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameSparks.RT;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,5 +23,71 @@ public abstract class EngineTest : IDisposable
     public void Dispose()
     {
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    /// <summary>Signs in with the saved account "sami" and runs until the home screen has its data.</summary>
+    protected static void AtHome()
+    {
+        Host.PresetServer();
+        PlayerPrefsController.SavedLoginType = "GS";
+        PlayerPrefsController.UserName = "sami";
+        PlayerPrefsController.Password = "secret";
+        EngineHost.LoadScene("0 - Login");
+        Host.RunUntilHome();
+    }
+
+    /// <summary>A friends match against Rami (peer 2) for 500 coins, ready for its first turn.</summary>
+    protected static void InMatch(bool localFirst = true)
+    {
+        AtHome();
+        Host.StartFriendsMatch(500, localFirst);
+        Host.RunUntilReady();
+    }
+
+    protected static T Field<T>(object target, string name)
+    {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+        {
+            var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (field != null) return (T)field.GetValue(target);
+        }
+        throw new MissingFieldException(name);
+    }
+
+    protected static string TextOf(Component popup, string child = "Text")
+    {
+        return popup.GetComponentsInChildren<Text>().First(t => t.name == child).text;
+    }
+
+    protected static Popup[] Popups()
+    {
+        return PopupSystem.Instance.mainUICanvas.GetComponentsInChildren<Popup>();
+    }
+
+    protected static string Shown(string name)
+    {
+        return EngineHost.Find<Text>().Last(t => t.name == name).text;
+    }
+
+    protected static GameSparksRTUnity Rt { get { return GameSparksRTUnity.Current; } }
+
+    protected static IEnumerable<RTData> Sent(int opCode)
+    {
+        return Rt.Sent.Where(s => s.OpCode == opCode).Select(s => s.Data);
+    }
+
+    protected static void Deliver(int opCode, params int[] values)
+    {
+        var data = RTData.Get();
+        for (int i = 0; i < values.Length; i++)
+        {
+            data.SetInt((uint)i + 1, values[i]);
+        }
+        Rt.Deliver(opCode, 2, data);
+    }
+
+    protected static List<(string Key, Dictionary<string, object> Attributes)> Events(string key)
+    {
+        return GameSparks.Core.GameSparksServer.Events.Where(e => e.Key == key).ToList();
     }
 }

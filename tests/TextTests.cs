@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TextTests : EngineTest
+{
+    readonly Font arabicFont = new Font();
+
+    public TextTests()
+    {
+        Scenes.Add<LanguageManager>("Language Manager").arabicFont = arabicFont;
+    }
+
+    [Fact]
+    public void FixLineShapesArabicAndKeepsOtherLines()
+    {
+        Assert.Equal("\uFEE1\uFEFC\uFEB3", ArabicFixerTool.FixLine("سلام"));
+        Assert.Equal("\uFE8E\uFE92\uFEA3\uFEAE\uFEE3", ArabicFixerTool.FixLine("مرحبا"));
+        Assert.Equal("\uFE94\uFEE0\uFEE4\uFECB 125 \uFEF0\uFEE0\uFECB", ArabicFixerTool.FixLine("على 125 عملة"));
+        Assert.Equal("Sami 12", ArabicFixerTool.FixLine("Sami 12"));
+    }
+
+    [Fact]
+    public void RecordsComeInTheChosenLanguage()
+    {
+        var text = Scenes.Add<Text>("Label");
+        Assert.Equal("Add", LanguageDeserializer.FindRecordValueAndChangeFont("Add", text));
+        Assert.Null(text.font);
+        Assert.Equal("", LanguageDeserializer.FindRecordValue("NoSuchKey"));
+
+        PlayerPrefsController.Language = "ar";
+        Assert.Equal(ArabicFixerTool.FixLine("إضافة"), LanguageDeserializer.FindRecordValue("Add"));
+        Assert.Equal(ArabicFixerTool.FixLine("قبول"), LanguageDeserializer.FindRecordValueAndChangeFont("Accept", text));
+        Assert.Same(arabicFont, text.font);
+
+        Application.platform = RuntimePlatform.Android;
+        Assert.Equal(ArabicFixerTool.FixLine("شراء"), LanguageDeserializer.FindRecordValue("Buy"));
+    }
+
+    [Fact]
+    public void SerializerAddsAndReplacesRecords()
+    {
+        string path = Application.streamingAssetsPath + "/en-ar.json";
+        string original = File.ReadAllText(path);
+        try
+        {
+            LanguageSerializer.AddToRecord("Test", "Test", "اختبار");
+            Assert.Equal("Test", LanguageDeserializer.FindRecordValue("Test"));
+            Assert.Equal("Add", LanguageDeserializer.FindRecordValue("Add"));
+
+            LanguageSerializer.UpdateCurrentRecords(new List<En_Ar> { new En_Ar { Key = "Only", English = "Only one", Arabic = "" } });
+            Assert.Equal("Only one", LanguageDeserializer.FindRecordValue("Only"));
+            Assert.Equal("", LanguageDeserializer.FindRecordValue("Add"));
+        }
+        finally
+        {
+            File.WriteAllText(path, original);
+        }
+    }
+
+    [Fact]
+    public void ArrayWrittenByJsonHelperReadsBack()
+    {
+        var json = JsonHelper.ToJson(new[] { new En_Ar { Key = "K", English = "E", Arabic = "ع" } });
+        var records = JsonHelper.FromJson<En_Ar>(json);
+        Assert.Equal("ع", Assert.Single(records).Arabic);
+    }
+
+    [Fact]
+    public void SceneTextsShowTheirRecordsAtStart()
+    {
+        PlayerPrefsController.Language = "ar";
+        var slot = Scenes.Add<PlayerSlot>("Player Slot");
+        slot.add_BTN = Scenes.Add<Button>("Add", slot);
+        var label = Scenes.Add<Text>("Label", slot.add_BTN);
+        var title = Scenes.Add<Text>("Title");
+        var language = Scenes.Add<LanguageManager>("Scene Language");
+        language.lanuageKeyPairs.Add(new LanuageKeyPair { Key = "Friends", TextComponent = title });
+
+        EngineHost.Step();
+
+        Assert.Equal(ArabicFixerTool.FixLine("إضافة"), label.text);
+        Assert.Equal(ArabicFixerTool.FixLine("الأصدقاء"), title.text);
+        Assert.Same(language.arabicFont, title.font);
+    }
+
+    [Fact]
+    public void ArabicTextCheckerShapesOnlyArabicText()
+    {
+        var text = Scenes.Add<Text>("Name");
+        Assert.Equal("Sami", ArabicTextChecker.CheckTextArabicAndChangeFont("Sami", text));
+        Assert.Null(text.font);
+        Assert.Equal(ArabicFixerTool.FixLine("سامي"), ArabicTextChecker.CheckTextArabicAndChangeFont("سامي", text));
+        Assert.Same(arabicFont, text.font);
+
+        var checker = Scenes.Add<ArabicTextChecker>("Checker");
+        EngineHost.Set(checker, "textComponent", text);
+        checker.FixTextComponent("سلام");
+        Assert.Equal("\uFEE1\uFEFC\uFEB3", text.text);
+    }
+
+    [Fact]
+    public void LanguageFollowsTheDeviceUntilChosen()
+    {
+        Application.systemLanguage = SystemLanguage.Arabic;
+        Assert.Equal("ar", PlayerPrefsController.Language);
+        PlayerPrefsController.Language = "en";
+        Assert.Equal("en", PlayerPrefsController.Language);
+    }
+}
