@@ -25,10 +25,15 @@ public abstract class EngineTest : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    /// <summary>Signs in with the saved account "sami" and runs until the home screen has its data.</summary>
     protected static void AtHome()
     {
         Host.PresetServer();
+        SignIn();
+    }
+
+    /// <summary>Signs in with the saved account "sami" and runs until the home screen has its data.</summary>
+    protected static void SignIn()
+    {
         PlayerPrefsController.SavedLoginType = "GS";
         PlayerPrefsController.UserName = "sami";
         PlayerPrefsController.Password = "secret";
