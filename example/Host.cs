@@ -40,7 +40,7 @@ public static class Host
         EngineHost.Click(LastPopup().ok_BTN);
         EngineHost.Step();
         EngineHost.Click(MatchController.Instance.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "Bet " + bet));
-        var found = new MatchFoundMessage { Host = "localhost", Port = 7000, AccessToken = "match-1", MatchId = "match-1" };
+        var found = new MatchFoundMessage { Host = "localhost", Port = 7000, AccessToken = "match-1" };
         found.Participants.Add(new MatchFoundMessage.Participant { Id = "user-1", DisplayName = "Sami", PeerId = 1 });
         found.Participants.Insert(localFirst ? 1 : 0, new MatchFoundMessage.Participant { Id = "user-2", DisplayName = "Rami", PeerId = 2 });
         GameSparksServer.SendMatchFound(found);

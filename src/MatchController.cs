@@ -125,8 +125,7 @@ public class MatchController : MonoBehaviour
         {
             HostURL = message.Host,
             PortID = message.Port,
-            AccessToken = message.AccessToken,
-            MatchID = message.MatchId
+            AccessToken = message.AccessToken
         };
         foreach (var participant in message.Participants)
         {

@@ -31,7 +31,6 @@ namespace Facebook.Unity
         public static bool CancelShares;
         /// <summary>The token the next login gives; null: the player cancels it.</summary>
         public static string LoginToken;
-        public static readonly List<Uri> SharedLinks = new List<Uri>();
 
         class Result : IShareResult, ILoginResult
         {
@@ -42,7 +41,6 @@ namespace Facebook.Unity
 
         public static void ShareLink(Uri contentURL, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
         {
-            if (!CancelShares) SharedLinks.Add(contentURL);
             callback?.Invoke(new Result { Cancelled = CancelShares });
         }
 
@@ -55,17 +53,16 @@ namespace Facebook.Unity
         {
             CancelShares = false;
             LoginToken = null;
-            SharedLinks.Clear();
         }
     }
 }
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, PaymentDeclined, UserCancelled, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum ProductType { Consumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { PaymentDeclined }
+    public enum InitializationFailureReason { PurchasingUnavailable }
 
     public interface IStoreController
     {

@@ -228,7 +228,7 @@ namespace GameSparks.Api.Messages
         }
 
         public static Action<MatchFoundMessage> Listener;
-        public string Host, AccessToken, MatchId;
+        public string Host, AccessToken;
         public int Port;
         public List<Participant> Participants = new List<Participant>();
     }

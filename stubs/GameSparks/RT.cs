@@ -22,7 +22,7 @@ namespace GameSparks.RT
 {
     public static class GameSparksRT
     {
-        public enum DeliveryIntent { RELIABLE, UNRELIABLE, UNRELIABLE_SEQUENCED }
+        public enum DeliveryIntent { RELIABLE }
     }
 
     public class RTData : IDisposable
@@ -48,12 +48,11 @@ namespace GameSparks.RT
     {
         public string displayName, id;
         public int peerId;
-        public bool isOnline = true;
     }
 
     public class RTSessionInfo
     {
-        public string HostURL, AccessToken, MatchID;
+        public string HostURL, AccessToken;
         public int PortID;
         public List<RTPlayer> PlayerList = new List<RTPlayer>();
     }

@@ -68,9 +68,9 @@ namespace UnityEngine
     }
 
     public enum KeyCode { None, Space, Escape }
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { LinuxPlayer, Android }
     public enum SystemLanguage { English, Arabic }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     #endregion
 
@@ -94,7 +94,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
     }
 
@@ -171,10 +170,7 @@ namespace UnityEngine
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, Options(false)); }
     }
 
-    public class AsyncOperation
-    {
-        public bool isDone;
-    }
+    public class AsyncOperation { }
 
     /// <summary>
     /// Finds Assets/Resources/&lt;path&gt;.&lt;any extension&gt;: a prefab file for a GameObject, any file
@@ -196,7 +192,7 @@ namespace UnityEngine
             return (T)asset;
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
     /// <summary>

@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         List<(Object target, string method)> persistent = new List<(Object, string)>();
         protected readonly List<Delegate> calls = new List<Delegate>();
 
-        public void RemoveAllListeners() { calls.Clear(); }
         internal void AddPersistent(Object target, string method) { persistent.Add((target, method)); }
 
         internal UnityEventBase Copy(Func<Object, Object> map)
@@ -40,7 +39,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
         public void Invoke() { base.Invoke(); }
     }
 
@@ -129,7 +127,7 @@ namespace UnityEngine.SceneManagement
 {
     using UnityEngine.Events;
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
