@@ -14,15 +14,6 @@ public class TextTests : EngineTest
     }
 
     [Fact]
-    public void FixLineShapesArabicAndKeepsOtherLines()
-    {
-        Assert.Equal("\uFEE1\uFEFC\uFEB3", ArabicFixerTool.FixLine("سلام"));
-        Assert.Equal("\uFE8E\uFE92\uFEA3\uFEAE\uFEE3", ArabicFixerTool.FixLine("مرحبا"));
-        Assert.Equal("\uFE94\uFEE0\uFEE4\uFECB 125 \uFEF0\uFEE0\uFECB", ArabicFixerTool.FixLine("على 125 عملة"));
-        Assert.Equal("Sami 12", ArabicFixerTool.FixLine("Sami 12"));
-    }
-
-    [Fact]
     public void RecordsComeInTheChosenLanguage()
     {
         var text = Scenes.Add<Text>("Label");
@@ -90,15 +81,15 @@ public class TextTests : EngineTest
     public void ArabicTextCheckerShapesOnlyArabicText()
     {
         var text = Scenes.Add<Text>("Name");
-        Assert.Equal("Sami", ArabicTextChecker.CheckTextArabicAndChangeFont("Sami", text));
+        Assert.Equal("Sami 12", ArabicTextChecker.CheckTextArabicAndChangeFont("Sami 12", text));
         Assert.Null(text.font);
-        Assert.Equal(ArabicFixerTool.FixLine("سامي"), ArabicTextChecker.CheckTextArabicAndChangeFont("سامي", text));
+        Assert.Equal("\uFE8E\uFE92\uFEA3\uFEAE\uFEE3", ArabicTextChecker.CheckTextArabicAndChangeFont("مرحبا", text));
         Assert.Same(arabicFont, text.font);
 
         var checker = Scenes.Add<ArabicTextChecker>("Checker");
         EngineHost.Set(checker, "textComponent", text);
-        checker.FixTextComponent("سلام");
-        Assert.Equal("\uFEE1\uFEFC\uFEB3", text.text);
+        checker.FixTextComponent("سلام على 125");
+        Assert.Equal("125 \uFEF0\uFEE0\uFECB \uFEE1\uFEFC\uFEB3", text.text);
     }
 
     [Fact]

@@ -198,7 +198,7 @@ namespace UnityEngine
     /// <summary>
     /// A prefab file: a line per object, "path: Component field=value ... | Component ...", the
     /// first line the root. A reference is "relative/path:Type" ("" is the root); a button's own
-    /// listener is "path:Type.Method". "GameObject" sets the object's tag and active state.
+    /// listener is "path:Type.Method".
     /// </summary>
     static class Prefab
     {
@@ -221,7 +221,7 @@ namespace UnityEngine
                 foreach (var spec in line.Substring(colon + 2).Split(" | "))
                 {
                     var words = spec.Trim().Split(' ');
-                    object target = words[0] == "GameObject" ? go : Find(go, words[0]) ?? go.AddComponent(FindType(words[0]));
+                    var target = Find(go, words[0]) ?? go.AddComponent(FindType(words[0]));
                     foreach (var pair in words.Skip(1).Select(w => w.Split('=', 2)))
                         references.Add(() => Assign(target, pair[0], pair[1], rel => objects[rel.Length == 0 ? root.name : root.name + "/" + rel]));
                 }
@@ -243,7 +243,7 @@ namespace UnityEngine
             return type;
         }
 
-        static void Assign(object target, string name, string text, Func<string, GameObject> find)
+        static void Assign(Component target, string name, string text, Func<string, GameObject> find)
         {
             var field = EngineHost.FindField(target.GetType(), name);
             var type = field.FieldType;
