@@ -18,6 +18,20 @@ public static class Host
         GameSparksServer.Presets["VERSION"] = new Dictionary<string, object> { { "version", "1.0" }, { "minimumVersion", "1.0" }, { "user_message_en", "A new version is out" } };
     }
 
+    /// <summary>The account the player signed in with last time, as the device keeps it.</summary>
+    public static void SaveLogin()
+    {
+        PlayerPrefsController.SavedLoginType = "GS";
+        PlayerPrefsController.UserName = "sami";
+        PlayerPrefsController.Password = "secret";
+    }
+
+    /// <summary>A text of the home screen now showing.</summary>
+    public static string Shown(string name)
+    {
+        return EngineHost.Find<UnityEngine.UI.Text>().Last(t => t.name == name).text;
+    }
+
     public static Popup LastPopup()
     {
         return PopupSystem.Instance.mainUICanvas.GetComponentsInChildren<Popup>().LastOrDefault();

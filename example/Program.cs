@@ -1,10 +1,7 @@
 // The start: the host plays the server and the other player through the stand-ins and runs the
 // main path from the splash to the end of a friends match, printing what the game does.
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using GameSparks.Api.Messages;
-using GameSparks.Core;
 using GameSparks.RT;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -21,9 +18,7 @@ public static class Program
         UnityEngine.Random.InitState(seed);
         Scenes.Register();
         Host.PresetServer();
-        PlayerPrefsController.SavedLoginType = "GS";
-        PlayerPrefsController.UserName = "sami";
-        PlayerPrefsController.Password = "secret";
+        Host.SaveLogin();
 
         EngineHost.LoadScene("0 - Login");
         Print("Splash playing");
@@ -61,14 +56,8 @@ public static class Program
         EngineHost.Click(Host.LastPopup().ok_BTN);
         EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "1 - Home");
         EngineHost.RunFor(1);
-        Print("Home again: coins " + Shown("Coins") + ", gems " + Shown("Gems") + ", matches " + Shown("Matches Played") + ", won " + Shown("Matches Won") + ", " + Shown("Win Percentage"));
+        Print("Home again: coins " + Host.Shown("Coins") + ", gems " + Host.Shown("Gems") + ", matches " + Host.Shown("Matches Played") + ", won " + Host.Shown("Matches Won") + ", " + Host.Shown("Win Percentage"));
         Print(EngineHost.Exceptions.Count == 0 ? "Done" : EngineHost.Exceptions.Count + " script errors");
-    }
-
-    /// <summary>A text of the home screen now showing.</summary>
-    static string Shown(string name)
-    {
-        return EngineHost.Find<UnityEngine.UI.Text>().Last(t => t.name == name).text;
     }
 
     static void Print(string line)

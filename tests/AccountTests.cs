@@ -18,8 +18,8 @@ public class AccountTests : EngineTest
     {
         AtHome();
         Assert.Equal("Sami", PlayerPrefsController.UserDisplayName);
-        Assert.Equal(("Sami", "sami", "500", "10"), (Shown("Display Name"), Shown("User Name"), Shown("Coins"), Shown("Gems")));
-        Assert.Equal(("0", "0", "0 %"), (Shown("Matches Played"), Shown("Matches Won"), Shown("Win Percentage")));
+        Assert.Equal(("Sami", "sami", "500", "10"), (Host.Shown("Display Name"), Host.Shown("User Name"), Host.Shown("Coins"), Host.Shown("Gems")));
+        Assert.Equal(("0", "0", "0 %"), (Host.Shown("Matches Played"), Host.Shown("Matches Won"), Host.Shown("Win Percentage")));
         Assert.Equal("gs", GamesparksManager.Instance.accountType_IMG.sprite.name);
         Assert.Equal(500L, GameSparksServer.Accounts[0].Data["COINS"]["coins_number"]);
     }
@@ -38,9 +38,9 @@ public class AccountTests : EngineTest
         EngineHost.LoadScene("0 - Login");
         Host.RunUntilHome();
 
-        Assert.Equal(ArabicFixerTool.FixLine("سامي"), Shown("Display Name"));
+        Assert.Equal(ArabicFixerTool.FixLine("سامي"), Host.Shown("Display Name"));
         Assert.Same(LanguageManager.Instance.arabicFont, GamesparksManager.Instance.userDisplayName_TXT.font);
-        Assert.Equal(("42", "4", "1", "25 %"), (Shown("Coins"), Shown("Matches Played"), Shown("Matches Won"), Shown("Win Percentage")));
+        Assert.Equal(("42", "4", "1", "25 %"), (Host.Shown("Coins"), Host.Shown("Matches Played"), Host.Shown("Matches Won"), Host.Shown("Win Percentage")));
         Assert.Equal("fb", GamesparksManager.Instance.accountType_IMG.sprite.name);
     }
 
@@ -62,7 +62,7 @@ public class AccountTests : EngineTest
         Facebook.Unity.FB.LoginToken = "fb-token";
         EngineHost.Click(Field<UnityEngine.UI.Button>(LoginController.Instance, "facebookLogin_BTN"));
         Host.RunUntilHome();
-        Assert.Equal(("FB", "fb-token", "Rami"), (PlayerPrefsController.SavedLoginType, PlayerPrefsController.FBAccessToken, Shown("Display Name")));
+        Assert.Equal(("FB", "fb-token", "Rami"), (PlayerPrefsController.SavedLoginType, PlayerPrefsController.FBAccessToken, Host.Shown("Display Name")));
     }
 
     [Fact]
@@ -109,7 +109,7 @@ public class AccountTests : EngineTest
         Assert.Equal("You've got a special gift\n200 Coins", TextOf(popup));
         EngineHost.Click(popup.ok_BTN);
         Assert.Equal(3L, Events("SET_SPECIAL_GIFT").Single().Attributes["gift_id"]);
-        Assert.Equal("700", Shown("Coins"));
+        Assert.Equal("700", Host.Shown("Coins"));
     }
 
     [Fact]
@@ -125,7 +125,7 @@ public class AccountTests : EngineTest
         Assert.Equal("You got 125 coins", TextOf(Popups().Single()));
         GamesparksManager.Instance.ShareGameOnFacebook();
         Assert.Equal("You can share once every 12 hours", TextOf(Popups().Last()));
-        Assert.Equal("625", Shown("Coins"));
+        Assert.Equal("625", Host.Shown("Coins"));
     }
 
     [Fact]
@@ -138,16 +138,16 @@ public class AccountTests : EngineTest
 
         GamesparksManager.Instance.SetGems(20);
         EngineHost.Click(Field<UnityEngine.UI.Button>(shop, "coins5000_BTN"));
-        Assert.Equal(("5", "5500"), (Shown("Gems"), Shown("Coins")));
+        Assert.Equal(("5", "5500"), (Host.Shown("Gems"), Host.Shown("Coins")));
         Assert.Equal("You Successully Bought 5,000 Coins", TextOf(Popups().Last()));
 
         EngineHost.Click(Field<UnityEngine.UI.Button>(shop, "gems200_BTN"));
         Assert.Equal("The purchase did not go through", TextOf(Popups().Last()));
-        Assert.Equal("5", Shown("Gems"));
+        Assert.Equal("5", Host.Shown("Gems"));
 
         UnityPurchasing.CompletePurchase("gems200");
         Assert.Equal("Your gems were added", TextOf(Popups().Last()));
-        Assert.Equal("205", Shown("Gems"));
+        Assert.Equal("205", Host.Shown("Gems"));
     }
 
     [Fact]

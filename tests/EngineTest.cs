@@ -34,9 +34,7 @@ public abstract class EngineTest : IDisposable
     /// <summary>Signs in with the saved account "sami" and runs until the home screen has its data.</summary>
     protected static void SignIn()
     {
-        PlayerPrefsController.SavedLoginType = "GS";
-        PlayerPrefsController.UserName = "sami";
-        PlayerPrefsController.Password = "secret";
+        Host.SaveLogin();
         EngineHost.LoadScene("0 - Login");
         Host.RunUntilHome();
     }
@@ -67,11 +65,6 @@ public abstract class EngineTest : IDisposable
     protected static Popup[] Popups()
     {
         return PopupSystem.Instance.mainUICanvas.GetComponentsInChildren<Popup>();
-    }
-
-    protected static string Shown(string name)
-    {
-        return EngineHost.Find<Text>().Last(t => t.name == name).text;
     }
 
     protected static GameSparksRTUnity Rt { get { return GameSparksRTUnity.Current; } }

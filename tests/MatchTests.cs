@@ -89,7 +89,7 @@ public class MatchTests : EngineTest
         Assert.False(Rt.Connected);
         Assert.Equal("1 - Home", SceneManager.GetActiveScene().name);
         EngineHost.Step();
-        Assert.Equal("1", Shown("Matches Played"));
+        Assert.Equal("1", Host.Shown("Matches Played"));
     }
 
     [Fact]

@@ -182,7 +182,7 @@ public class PlayTests : EngineTest
         Assert.Equal("You Win!", TextOf(Popups().Single()));
         EngineHost.Click(Popups().Single().ok_BTN);
         Host.RunUntilHome();
-        Assert.Equal(("1000", "1", "1"), (Shown("Coins"), Shown("Matches Played"), Shown("Matches Won")));
+        Assert.Equal(("1000", "1", "1"), (Host.Shown("Coins"), Host.Shown("Matches Played"), Host.Shown("Matches Won")));
     }
 
     [Fact]
@@ -193,7 +193,7 @@ public class PlayTests : EngineTest
         Assert.Equal("Rami Wins", TextOf(Popups().Single()));
         EngineHost.Click(Popups().Single().ok_BTN);
         Host.RunUntilHome();
-        Assert.Equal(("0", "1", "0"), (Shown("Coins"), Shown("Matches Played"), Shown("Matches Won")));
+        Assert.Equal(("0", "1", "0"), (Host.Shown("Coins"), Host.Shown("Matches Played"), Host.Shown("Matches Won")));
     }
 
     [Fact]
