@@ -65,8 +65,13 @@ public static class Scenes
         Set(match, "bet_BTNS", Bets.Select(b => Add<Button>("Bet " + b, betPanel)).ToArray());
         Set(match, "bets", Bets);
 
-        var login = Add<LoginController>("Login", canvas);
-        Set(login, "userName_INPUT", Add<InputField>("User Name", login));
+        var login = Add<LoginController>("Login", Add<Canvas>("Login Canvas"));
+        var userName = Add<InputField>("User Name", login);
+        var checker = userName.gameObject.AddComponent<ArabicTextChecker>();
+        Set(checker, "inputFieldToFix", userName);
+        Set(checker, "textComponent", Add<Text>("Text", userName));
+        userName.onValueChanged.AddListener(checker.FixTextComponent);
+        Set(login, "userName_INPUT", userName);
         Set(login, "password_INPUT", Add<InputField>("Password", login));
         Set(login, "login_BTN", Add<Button>("Login Button", login));
         Set(login, "facebookLogin_BTN", Add<Button>("Facebook Button", login));
@@ -107,9 +112,21 @@ public static class Scenes
         Set(settings, "musicSlider", music);
         Set(settings, "muteMusic_TOGGLE", muteMusic);
         Set(settings, "muteSfx_TOGGLE", muteSfx);
+        foreach (var language in new[] { "en", "ar" })
+        {
+            Add<Button>("Language " + language, settings).onClick.AddListener(() => settings.ChangeLanguage(language));
+        }
+        Add<Button>("Facebook Page", settings).onClick.AddListener(settings.GoToFacebookPage);
+        Add<Button>("Mail", settings).onClick.AddListener(() => settings.OpenMail("support@example.com"));
 
         Add<GameReview>("Game Review");
-        Add<SocialSharing>("Social Sharing");
+        Add<Button>("Share", canvas).onClick.AddListener(Add<SocialSharing>("Social Sharing").ShareGame);
+        Add<Button>("Facebook Share", canvas).onClick.AddListener(() => GamesparksManager.Instance.ShareGameOnFacebook());
+        var loading = Add<LoadingPanel>("Loading Panel", canvas);
+        var loadingMenu = Add<AiryUIAnimationManager>("Menu", loading, false);
+        Set(loading, "loadingMenu", loadingMenu);
+        Set(loading, "loading_TXT", Add<Text>("Text", loadingMenu));
+        loading.loading_IMG = Add<Transform>("Spinner", loadingMenu);
         Add<BackgroundEffect>("Background").animatedEffects = Enumerable.Range(0, 3).Select(i => Add<AiryUICustomAnimationElement>("Effect " + i, canvas, false)).ToList();
 
         var friends = Add<GameFriendsController>("Friends Panel", canvas);
@@ -120,6 +137,9 @@ public static class Scenes
         slot.play_BTN = Add<Button>("Play", slot);
         Set(friends, "friendSlotPrefab", slot);
         Set(friends, "friendsContent", Add<Transform>("Content", friends));
+        var playerSlot = Add<PlayerSlot>("Player Slot", friends);
+        playerSlot.add_BTN = Add<Button>("Add", playerSlot);
+        Add<Text>("Label", playerSlot.add_BTN);
         Language(("Friends", Add<Text>("Friends Title", friends)));
     }
 
@@ -185,6 +205,18 @@ public static class Scenes
         game.yellowWayPointsParent = paths[2];
         game.redWayPointsParent = paths[3];
 
+        var emojis = Add<AiryUIAnimationManager>("Emoji Panel", canvas, false);
+        var closeEmoji = Add<Button>("Close Emoji", emojis);
+        closeEmoji.onClick.AddListener(emojis.HideMenu);
+        var emojiLabels = new List<(string, Text)>();
+        foreach (var emoji in new[] { "laugh", "play_fast", "oops", "good_luck" })
+        {
+            var button = Add<Button>(emoji, emojis);
+            button.onClick.AddListener(() => { ChatManager.Instance.SendEmoji(emoji); emojis.HideMenu(); });
+            if (emoji == "laugh") button.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Emojis/laugh");
+            else emojiLabels.Add((emoji, Add<Text>("Label", button)));
+        }
+
         var seats = new List<PlayerController>();
         var sliders = new Slider[4];
         for (int s = 0; s < 4; s++)
@@ -198,8 +230,10 @@ public static class Scenes
             seat.animatedDice = seat.dice.gameObject.AddComponent<AiryUICustomAnimationElement>();
             Set(seat, "leftEmoji", EmojiBubble("Left Emoji", seat));
             Set(seat, "rightEmoji", EmojiBubble("Right Emoji", seat));
-            Set(seat, "openEmoji_BTN", Add<Button>("Open Emoji", seat, false));
-            Set(seat, "closeEmoji_BTN", Add<Button>("Close Emoji", seat, false));
+            var openEmoji = Add<Button>("Open Emoji", seat, false);
+            openEmoji.onClick.AddListener(emojis.ShowMenu);
+            Set(seat, "openEmoji_BTN", openEmoji);
+            Set(seat, "closeEmoji_BTN", closeEmoji);
             sliders[s] = Add<Slider>("Timer", seat);
             seats.Add(seat);
         }
@@ -222,6 +256,6 @@ public static class Scenes
         Set(particles, "eleminateTokenParticle", Resources.Load<GameObject>("Prefabs/Particles/Eleminate Token"));
         Set(particles, "tokenEleminatedParticle", Resources.Load<GameObject>("Prefabs/Particles/Token Eleminated"));
         Set(particles, "winParticle", Resources.Load<GameObject>("Prefabs/Particles/Win"));
-        Language();
+        Language(emojiLabels.ToArray());
     }
 }

@@ -57,7 +57,17 @@ public class GamesparksManager : MonoBehaviour
         }
         else
         {
+            // The new scene's texts go to the manager that stays, which fills them.
+            Instance.userDisplayName_TXT = userDisplayName_TXT;
+            Instance.userName_TXT = userName_TXT;
+            Instance.matchesPlayed_TXT = matchesPlayed_TXT;
+            Instance.matchesWon_TXT = matchesWon_TXT;
+            Instance.winPercentage_TXT = winPercentage_TXT;
+            Instance.accountType_IMG = accountType_IMG;
+            Instance.coins_TXT = coins_TXT;
+            Instance.gems_TXT = gems_TXT;
             Destroy(gameObject);
+            return;
         }
         SceneManager.sceneLoaded += SceneLoaded;
         Screen.sleepTimeout = SleepTimeout.NeverSleep;

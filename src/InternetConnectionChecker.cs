@@ -39,11 +39,15 @@ public class InternetConnectionChecker : MonoBehaviour
     }
 
     /// <summary>
-    /// A new scene destroys the old popup, so the state resets and a still-missing connection shows
-    /// a new popup.
+    /// Popups live on PopupSystem's canvas, which survives scene loads, so the old popup is
+    /// destroyed here; the state resets and a still-missing connection shows a new popup.
     /// </summary>
     private void OnSceneLoaded(UnityEngine.SceneManagement.Scene arg0, LoadSceneMode arg1)
     {
+        if (activePopup)
+        {
+            Destroy(activePopup.gameObject);
+        }
         activePopup = null;
         noConnection = false;
     }

@@ -77,6 +77,7 @@ public class LoginController : MonoBehaviour
             if (OnSignedIn(response, "FB"))
             {
                 PlayerPrefsController.FBAccessToken = accessToken;
+                PlayerPrefsController.UserName = "";
             }
         });
     }

@@ -49,6 +49,7 @@ public class AccountTests : EngineTest
     {
         Host.PresetServer();
         GameSparksServer.Accounts[1].FacebookToken = "fb-token";
+        PlayerPrefsController.UserName = "sami";
         EngineHost.LoadScene("0 - Login");
         EngineHost.RunUntil(() => LoginController.Instance.enabled);
         EngineHost.Step();
@@ -62,7 +63,8 @@ public class AccountTests : EngineTest
         Facebook.Unity.FB.LoginToken = "fb-token";
         EngineHost.Click(Field<UnityEngine.UI.Button>(LoginController.Instance, "facebookLogin_BTN"));
         Host.RunUntilHome();
-        Assert.Equal(("FB", "fb-token", "Rami"), (PlayerPrefsController.SavedLoginType, PlayerPrefsController.FBAccessToken, Host.Shown("Display Name")));
+        Assert.Equal(("FB", "fb-token", "Rami", ""), (PlayerPrefsController.SavedLoginType, PlayerPrefsController.FBAccessToken, Host.Shown("Display Name"), Host.Shown("User Name")));
+        Assert.False(Field<UnityEngine.UI.Button>(LoginController.Instance, "login_BTN"));
     }
 
     [Fact]
@@ -72,7 +74,7 @@ public class AccountTests : EngineTest
         GS.Available = false;
         EngineHost.RunFor(2);
         var popup = Popups().Single();
-        Assert.Equal("SlowConnection Popop", popup.name);
+        Assert.Equal(("SlowConnection Popop", "Reconnecting..."), (popup.name, TextOf(popup)));
         GS.Available = true;
         EngineHost.RunFor(2);
         Assert.False(popup);
@@ -117,13 +119,13 @@ public class AccountTests : EngineTest
     {
         AtHome();
         Facebook.Unity.FB.CancelShares = true;
-        GamesparksManager.Instance.ShareGameOnFacebook();
+        Press("Facebook Share");
         Assert.Empty(Popups());
 
         Facebook.Unity.FB.CancelShares = false;
-        GamesparksManager.Instance.ShareGameOnFacebook();
+        Press("Facebook Share");
         Assert.Equal("You got 125 coins", TextOf(Popups().Single()));
-        GamesparksManager.Instance.ShareGameOnFacebook();
+        Press("Facebook Share");
         Assert.Equal("You can share once every 12 hours", TextOf(Popups().Last()));
         Assert.Equal("625", Host.Shown("Coins"));
     }

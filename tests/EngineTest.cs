@@ -47,6 +47,12 @@ public abstract class EngineTest : IDisposable
         Host.RunUntilReady();
     }
 
+    /// <summary>Clicks the newest shown button of that name; it must take the click.</summary>
+    protected static void Press(string button)
+    {
+        Assert.True(EngineHost.Click(EngineHost.Find<Button>().Last(b => b.name == button && b.gameObject.activeInHierarchy)));
+    }
+
     protected static T Field<T>(object target, string name)
     {
         for (var type = target.GetType(); type != null; type = type.BaseType)

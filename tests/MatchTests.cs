@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GameSparks.Core;
 using UnityEngine;
@@ -93,13 +94,25 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
-    public void LosingTheInternetLeavesARunningMatchWithoutTelling()
+    public void LosingTheInternetLeavesARunningMatchWithoutTellingAndHomeWorksAgain()
     {
         InMatch();
+        GameSparksServer.Presets["SPECIAL_GIFT"] = new Dictionary<string, object> { { "gift_id", 3 }, { "giftType", "Coins" }, { "amount", 200 }, { "already_taken", false }, { "available_now", true } };
         Application.internetReachability = NetworkReachability.NotReachable;
         EngineHost.RunFor(14);
         Assert.Equal("1 - Home", SceneManager.GetActiveScene().name);
         Assert.Empty(Sent(GameOpCodes.PLAYER_LEAVE_MATCH));
         Assert.Equal(MatchStatus.idle, MatchController.Instance.matchStatus);
+
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        EngineHost.RunFor(3.1f);
+        Assert.Equal((1, "1"), (GamesparksManager.Instance.MatchesPlayed, Host.Shown("Matches Played")));
+        Assert.Equal("OK Popup", Popups().Single().name);
+        GameSparksServer.SendScriptMessage("FriendMatchRequest", new Dictionary<string, object> { { "senderId", "user-2" }, { "displayName", "Rami" } });
+        EngineHost.RunFor(2.1f);
+        Assert.Equal(2, Popups().Length);
+        GamesparksManager.Instance.SetGems(20);
+        EngineHost.Click(Field<UnityEngine.UI.Button>(EngineHost.Find<Shop>().Single(), "coins5000_BTN"));
+        Assert.Equal("5000", Host.Shown("Coins"));
     }
 }

@@ -237,10 +237,13 @@ public class PlayTests : EngineTest
     public void EmojisShowOnTheSendersSeatAndDiceGetsOneButton()
     {
         InMatch();
-        ChatManager.Instance.SendEmoji("laugh");
+        Press("Open Emoji");
+        Press("laugh");
         var bubble = Local.PlayerControl.GetComponentsInChildren<UnityEngine.UI.Image>().Single(i => i.name == "Image");
         Assert.Equal("laugh", bubble.sprite.name);
         Assert.Equal("laugh", Sent(GameOpCodes.SEND_EMOJI).Single().GetString(1));
+        EngineHost.RunFor(0.3f);
+        Assert.DoesNotContain(EngineHost.Find<Transform>(), t => t.name == "Emoji Panel" && t.gameObject.activeSelf);
 
         Local.PlayerControl.SetDice(true);
         Assert.Single(Local.PlayerControl.dice.transform.parent.GetComponents<UnityEngine.UI.Button>());

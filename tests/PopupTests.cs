@@ -14,7 +14,6 @@ public class PopupTests : EngineTest
     [InlineData(PopupTypes.Info, "Info Popup")]
     [InlineData(PopupTypes.Warning, "Warning Popup")]
     [InlineData(PopupTypes.Error, "Error Popup")]
-    [InlineData(PopupTypes.SlowConnection, "SlowConnection Popop")]
     [InlineData(PopupTypes.EarnedGem, "Gem Popup")]
     public void ShortPopupsShowTheirTextAndEndAfterFourSeconds(PopupTypes type, string prefab)
     {

@@ -48,12 +48,12 @@ public class ScreenTests : EngineTest
         Field<Toggle>(settings, "muteMusic_TOGGLE").isOn = false;
         Assert.Equal(1f, PlayerPrefsController.MusicVolume);
 
-        settings.GoToFacebookPage();
-        settings.OpenMail("help@example.com");
-        Assert.Equal("mailto:help@example.com", Application.OpenedURLs.Last());
+        Press("Facebook Page");
+        Press("Mail");
+        Assert.Equal("mailto:support@example.com", Application.OpenedURLs.Last());
         Assert.Equal(2, Application.OpenedURLs.Count);
 
-        settings.ChangeLanguage("ar");
+        Press("Language ar");
         EngineHost.Step();
         Assert.Equal("ar", PlayerPrefsController.Language);
         Assert.Contains(Analytics.Events, e => e.Name == "UserSwitchedLanguageToArabic");
@@ -90,7 +90,8 @@ public class ScreenTests : EngineTest
     [Fact]
     public void ShareGameStartsTheAndroidShareChooser()
     {
-        Scenes.Add<SocialSharing>("Social Sharing").ShareGame();
+        AtHome();
+        Press("Share");
         Assert.Empty(AndroidJavaObject.Calls);
         EngineHost.Step();
 
@@ -123,17 +124,17 @@ public class ScreenTests : EngineTest
     [Fact]
     public void LoadingPanelShowsTextSpinsAndHides()
     {
-        var panel = Scenes.Add<LoadingPanel>("Loading Panel");
-        var menu = Scenes.Add<AiryUIAnimationManager>("Menu", panel, false);
-        EngineHost.Set(panel, "loadingMenu", menu);
-        EngineHost.Set(panel, "loading_TXT", Scenes.Add<Text>("Text", menu));
-        panel.loading_IMG = Scenes.Add<Transform>("Spinner", menu);
-
-        panel.Show();
+        AtHome();
+        var panel = EngineHost.Find<LoadingPanel>().Single();
+        var menu = Field<AiryUIAnimationManager>(panel, "loadingMenu");
+        float angle = panel.loading_IMG.eulerAngles.z;
+        EngineHost.PressKey(KeyCode.Space);
         EngineHost.Step();
         Assert.True(menu.gameObject.activeSelf);
+        Assert.Equal(angle + 6f, panel.loading_IMG.eulerAngles.z, 3);
+
+        panel.Show();
         Assert.Equal("Loading", TextOf(menu));
-        Assert.Equal(6f, panel.loading_IMG.eulerAngles.z, 3);
 
         panel.Hide();
         EngineHost.RunFor(0.4f);

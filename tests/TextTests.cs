@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -63,18 +64,11 @@ public class TextTests : EngineTest
     public void SceneTextsShowTheirRecordsAtStart()
     {
         PlayerPrefsController.Language = "ar";
-        var slot = Scenes.Add<PlayerSlot>("Player Slot");
-        slot.add_BTN = Scenes.Add<Button>("Add", slot);
-        var label = Scenes.Add<Text>("Label", slot.add_BTN);
-        var title = Scenes.Add<Text>("Title");
-        var language = Scenes.Add<LanguageManager>("Scene Language");
-        language.lanuageKeyPairs.Add(new LanuageKeyPair { Key = "Friends", TextComponent = title });
-
-        EngineHost.Step();
-
-        Assert.Equal(ArabicFixerTool.FixLine("إضافة"), label.text);
+        AtHome();
+        Assert.Equal(ArabicFixerTool.FixLine("إضافة"), Host.Shown("Label"));
+        var title = EngineHost.Find<Text>().Single(t => t.name == "Friends Title");
         Assert.Equal(ArabicFixerTool.FixLine("الأصدقاء"), title.text);
-        Assert.Same(language.arabicFont, title.font);
+        Assert.Same(LanguageManager.Instance.arabicFont, title.font);
     }
 
     [Fact]
@@ -83,13 +77,13 @@ public class TextTests : EngineTest
         var text = Scenes.Add<Text>("Name");
         Assert.Equal("Sami 12", ArabicTextChecker.CheckTextArabicAndChangeFont("Sami 12", text));
         Assert.Null(text.font);
-        Assert.Equal("\uFE8E\uFE92\uFEA3\uFEAE\uFEE3", ArabicTextChecker.CheckTextArabicAndChangeFont("مرحبا", text));
+        Assert.Equal(ArabicFixerTool.FixLine("مرحبا"), ArabicTextChecker.CheckTextArabicAndChangeFont("مرحبا", text));
         Assert.Same(arabicFont, text.font);
 
-        var checker = Scenes.Add<ArabicTextChecker>("Checker");
-        EngineHost.Set(checker, "textComponent", text);
-        checker.FixTextComponent("سلام على 125");
-        Assert.Equal("125 \uFEF0\uFEE0\uFECB \uFEE1\uFEFC\uFEB3", text.text);
+        EngineHost.LoadScene("0 - Login");
+        var userName = EngineHost.Find<InputField>().Single(f => f.name == "User Name");
+        userName.text = "سلام على 125";
+        Assert.Equal(ArabicFixerTool.FixLine("سلام على 125"), userName.GetComponentInChildren<Text>().text);
     }
 
     [Fact]

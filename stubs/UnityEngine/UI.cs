@@ -115,9 +115,22 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Raises onValueChanged only when the text changes.</summary>
     public class InputField : Selectable
     {
-        public string text = "";
+        [SerializeField] string m_Text = "";
+        public UnityEvent<string> onValueChanged = new UnityEvent<string>();
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                if (m_Text == value) return;
+                m_Text = value;
+                onValueChanged.Invoke(value);
+            }
+        }
     }
 
     public class Canvas : MonoBehaviour { }
