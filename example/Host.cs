@@ -45,9 +45,10 @@ public static class Host
 
     /// <summary>
     /// Rami challenges; the player accepts with the bet; the server finds the match, the player on
-    /// peer 1 and Rami on peer 2 (Rami first in the match unless localFirst), and the game scene loads.
+    /// peer 1 and Rami on peer 2 (Rami first in the match unless localFirst), with Nadia on peer 3 in a
+    /// match of three, and the game scene loads.
     /// </summary>
-    public static void StartFriendsMatch(int bet, bool localFirst = true)
+    public static void StartFriendsMatch(int bet, bool localFirst = true, int players = 2)
     {
         GameSparksServer.SendScriptMessage("FriendMatchRequest", new Dictionary<string, object> { { "senderId", "user-2" }, { "displayName", "Rami" } });
         EngineHost.RunUntil(() => LastPopup());
@@ -57,6 +58,7 @@ public static class Host
         var found = new MatchFoundMessage { Host = "localhost", Port = 7000, AccessToken = "match-1" };
         found.Participants.Add(new MatchFoundMessage.Participant { Id = "user-1", DisplayName = "Sami", PeerId = 1 });
         found.Participants.Insert(localFirst ? 1 : 0, new MatchFoundMessage.Participant { Id = "user-2", DisplayName = "Rami", PeerId = 2 });
+        if (players == 3) found.Participants.Add(new MatchFoundMessage.Participant { Id = "user-3", DisplayName = "Nadia", PeerId = 3 });
         GameSparksServer.SendMatchFound(found);
         EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "2 - Game");
     }

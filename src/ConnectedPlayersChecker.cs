@@ -2,8 +2,8 @@ using GameSparks.RT;
 using UnityEngine;
 
 /// <summary>
-/// Answers another player's check that this client is still connected, and takes the answers to
-/// this client's own.
+/// Tells the other players when this client pauses and comes back, then checks who is still
+/// there; answers another player's check, and takes the answers to this client's own.
 /// </summary>
 public class ConnectedPlayersChecker : MonoBehaviour
 {
@@ -12,6 +12,34 @@ public class ConnectedPlayersChecker : MonoBehaviour
     private void Awake()
     {
         Instance = this;
+    }
+
+    /// <summary>
+    /// Back from a pause, each other player goes on the leaving queue until it answers the check.
+    /// </summary>
+    private void OnApplicationPause(bool paused)
+    {
+        if (MatchController.Instance.matchStatus != MatchStatus.Running)
+        {
+            return;
+        }
+        int[] others = AllPlayers.Instance.PlayersInMatchPeerIDs;
+        using (RTData data = RTData.Get())
+        {
+            data.SetInt(1, paused ? 1 : 0);
+            GamesparksManager.Instance.GameSparksRtUnity.SendData(GameOpCodes.APPLICATION_PAUSED, GameSparksRT.DeliveryIntent.RELIABLE, data, others);
+        }
+        if (!paused)
+        {
+            foreach (int peerID in others)
+            {
+                GamesparksManager.Instance.OnPlayerDisconnected(peerID, 6f, "check connected");
+            }
+            using (RTData data = RTData.Get())
+            {
+                GamesparksManager.Instance.GameSparksRtUnity.SendData(GameOpCodes.SEND_REQUEST_TO_CONNECTED_PLAYERS, GameSparksRT.DeliveryIntent.RELIABLE, data, others);
+            }
+        }
     }
 
     public void Recieve(RTPacket packet)

@@ -221,6 +221,24 @@ public class PlayTests : EngineTest
     }
 
     [Fact]
+    public void PauseIsToldAndOnReturnOnlyThoseWhoAnswerStay()
+    {
+        AtHome();
+        Host.StartFriendsMatch(500, true, 3);
+        Host.RunUntilReady();
+        EngineHost.Pause(true);
+        EngineHost.Pause(false);
+        Assert.Equal(new[] { 1, 0 }, Sent(GameOpCodes.APPLICATION_PAUSED).Select(d => d.GetInt(1).Value));
+        Assert.All(Rt.Sent.Where(s => s.OpCode >= GameOpCodes.SEND_REQUEST_TO_CONNECTED_PLAYERS), s => Assert.Equal(new[] { 2, 3 }, s.Targets));
+        Assert.Single(Sent(GameOpCodes.SEND_REQUEST_TO_CONNECTED_PLAYERS));
+
+        Deliver(GameOpCodes.SEND_IM_CONNECTED);
+        EngineHost.RunFor(6.1f);
+        Assert.Equal("Nadia Left", TextOf(Popups().Single()));
+        Assert.Equal(new[] { 1, 2 }, AllPlayers.Instance.Players.Select(p => p.PeerID));
+    }
+
+    [Fact]
     public void RemotePlayersFifthMissedTurnDropsIt()
     {
         InMatch(false);
