@@ -82,8 +82,10 @@ public class GlobalWayPoint : MonoBehaviour
         float duration = 0.75f;
         float startTime = Time.time;
         Vector2 startPosition = token.transform.position;
+        int wayPointIndex = token.currentWayPointIndex;
 
-        while (Time.time <= startTime + duration)
+        // Stops once the token has moved on from this square.
+        while (Time.time <= startTime + duration && token.currentWayPointIndex == wayPointIndex)
         {
             float t = (Time.time - startTime) / duration;
             token.transform.position = Vector2.Lerp(startPosition, targetPosition, t);

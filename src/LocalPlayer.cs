@@ -27,7 +27,13 @@ public class LocalPlayer : MonoBehaviour
         {
             if (GameManager.Instance.GameEnded == false)
             {
-                CoroutineHandler.Instance.PlayCoroutineWithTime(GameManager.Instance.OnLocalPlayerWin, 1.2f);
+                CoroutineHandler.Instance.PlayCoroutineWithTime(() =>
+                {
+                    if (GameManager.Instance.GameEnded == false)
+                    {
+                        GameManager.Instance.OnLocalPlayerWin();
+                    }
+                }, 1.2f);
             }
         }
     }

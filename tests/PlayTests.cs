@@ -126,6 +126,12 @@ public class PlayTests : EngineTest
         Near(corners[1].transform.position, Local.Tokens[1].transform.position);
         Assert.Equal("IdleSmall", Local.Tokens[0].animator.lastTrigger);
 
+        Place(Local.Tokens[2], 20);
+        EngineHost.RunFor(0.6f);
+        Place(Local.Tokens[2], 40);
+        EngineHost.RunFor(1.2f);
+        Near(Local.Tokens[2].wayPoints[40].transform.position, Local.Tokens[2].transform.position);
+
         Place(Local.Tokens[1], 30);
         EngineHost.RunFor(1.9f);
         Near(square.transform.position, Local.Tokens[0].transform.position);
@@ -186,13 +192,18 @@ public class PlayTests : EngineTest
     }
 
     [Fact]
-    public void OpponentsWinEndsTheMatch()
+    public void OpponentsWinEndsTheMatchEvenJustBeforeTheLocalWin()
     {
         InMatch();
+        foreach (var token in Local.Tokens)
+        {
+            Local.LocalPlayerComponent.OnTokenReachedDestination(token);
+        }
         Deliver(GameOpCodes.ALL_TOKENS_REACHED_DESTINATION);
         Assert.Equal("Rami Wins", TextOf(Popups().Single()));
         EngineHost.Click(Popups().Single().ok_BTN);
         Host.RunUntilHome();
+        EngineHost.RunFor(1.2f);
         Assert.Equal(("0", "1", "0"), (Host.Shown("Coins"), Host.Shown("Matches Played"), Host.Shown("Matches Won")));
     }
 
