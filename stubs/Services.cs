@@ -39,7 +39,7 @@ namespace Facebook.Unity
             public AccessToken AccessToken { get; set; }
         }
 
-        public static void ShareLink(Uri contentURL, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+        public static void ShareLink(Uri contentURL, FacebookDelegate<IShareResult> callback = null)
         {
             callback?.Invoke(new Result { Cancelled = CancelShares });
         }
@@ -158,8 +158,5 @@ namespace UnityEngine.Analytics
 
 namespace TMPro
 {
-    public class TextMeshPro : UnityEngine.MonoBehaviour
-    {
-        public string text = "";
-    }
+    public class TextMeshPro : UnityEngine.MonoBehaviour { }
 }

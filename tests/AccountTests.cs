@@ -101,12 +101,16 @@ public class AccountTests : EngineTest
         Assert.Single(Application.OpenedURLs);
     }
 
-    [Fact]
-    public void SpecialGiftIsEarnedOnce()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void SpecialGiftIsOfferedUnlessAlreadyTaken(bool alreadyTaken)
     {
         Host.PresetServer();
-        GameSparksServer.Presets["SPECIAL_GIFT"] = new Dictionary<string, object> { { "gift_id", 3 }, { "giftType", "Coins" }, { "amount", 200 }, { "already_taken", false }, { "available_now", true } };
+        GameSparksServer.Presets["SPECIAL_GIFT"] = new Dictionary<string, object> { { "gift_id", 3 }, { "giftType", "Coins" }, { "amount", 200 }, { "already_taken", alreadyTaken }, { "available_now", true } };
         SignIn();
+        Assert.Equal(alreadyTaken ? 0 : 1, Popups().Length);
+        if (alreadyTaken) return;
         var popup = Popups().Single();
         Assert.Equal("You've got a special gift\n200 Coins", TextOf(popup));
         EngineHost.Click(popup.ok_BTN);

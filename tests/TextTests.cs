@@ -22,13 +22,15 @@ public class TextTests : EngineTest
         Assert.Null(text.font);
         Assert.Equal("", LanguageDeserializer.FindRecordValue("NoSuchKey"));
 
-        PlayerPrefsController.Language = "ar";
+        Application.systemLanguage = SystemLanguage.Arabic;
         Assert.Equal(ArabicFixerTool.FixLine("إضافة"), LanguageDeserializer.FindRecordValue("Add"));
         Assert.Equal(ArabicFixerTool.FixLine("قبول"), LanguageDeserializer.FindRecordValueAndChangeFont("Accept", text));
         Assert.Same(arabicFont, text.font);
 
         Application.platform = RuntimePlatform.Android;
         Assert.Equal(ArabicFixerTool.FixLine("شراء"), LanguageDeserializer.FindRecordValue("Buy"));
+        PlayerPrefsController.Language = "en";
+        Assert.Equal("Buy", LanguageDeserializer.FindRecordValue("Buy"));
     }
 
     [Fact]
@@ -84,14 +86,5 @@ public class TextTests : EngineTest
         var userName = EngineHost.Find<InputField>().Single(f => f.name == "User Name");
         userName.text = "سلام على 125";
         Assert.Equal(ArabicFixerTool.FixLine("سلام على 125"), userName.GetComponentInChildren<Text>().text);
-    }
-
-    [Fact]
-    public void LanguageFollowsTheDeviceUntilChosen()
-    {
-        Application.systemLanguage = SystemLanguage.Arabic;
-        Assert.Equal("ar", PlayerPrefsController.Language);
-        PlayerPrefsController.Language = "en";
-        Assert.Equal("en", PlayerPrefsController.Language);
     }
 }

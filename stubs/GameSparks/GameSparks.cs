@@ -100,7 +100,6 @@ namespace GameSparks.Api.Responses
     public class AuthenticationResponse : GSResponse
     {
         public string DisplayName { get; internal set; }
-        public string UserId { get; internal set; }
     }
 
     public class ListGameFriendsResponse : GSResponse
@@ -143,7 +142,6 @@ namespace GameSparks.Api.Requests
             GameSparksServer.Player = account;
             GS.Authenticated = true;
             response.DisplayName = account.DisplayName;
-            response.UserId = account.Id;
         }
     }
 

@@ -187,15 +187,14 @@ namespace UnityEngine
     /// No Java here: every call is recorded in Calls as "Class.method(args)", a setter returns its
     /// object, a static field or call gives an object named after it.
     /// </summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public static readonly List<string> Calls = new List<string>();
         public readonly string className;
 
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className) { this.className = className; }
 
         public override string ToString() { return className; }
-        public void Dispose() { }
 
         protected string Record(string method, object[] args)
         {
