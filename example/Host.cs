@@ -43,6 +43,12 @@ public static class Host
         EngineHost.Step();
     }
 
+    /// <summary>The server's message: Rami challenges the player to a match.</summary>
+    public static void RamiChallenges()
+    {
+        GameSparksServer.SendScriptMessage("FriendMatchRequest", new Dictionary<string, object> { { "senderId", "user-2" }, { "displayName", "Rami" } });
+    }
+
     /// <summary>
     /// Rami challenges; the player accepts with the bet; the server finds the match, the player on
     /// peer 1 and Rami on peer 2 (Rami first in the match unless localFirst), with Nadia on peer 3 in a
@@ -50,7 +56,7 @@ public static class Host
     /// </summary>
     public static void StartFriendsMatch(int bet, bool localFirst = true, int players = 2)
     {
-        GameSparksServer.SendScriptMessage("FriendMatchRequest", new Dictionary<string, object> { { "senderId", "user-2" }, { "displayName", "Rami" } });
+        RamiChallenges();
         EngineHost.RunUntil(() => LastPopup());
         EngineHost.Click(LastPopup().ok_BTN);
         EngineHost.Step();

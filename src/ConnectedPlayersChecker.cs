@@ -23,11 +23,12 @@ public class ConnectedPlayersChecker : MonoBehaviour
         {
             return;
         }
+        var rtSession = GamesparksManager.Instance.GameSparksRtUnity;
         int[] others = AllPlayers.Instance.PlayersInMatchPeerIDs;
         using (RTData data = RTData.Get())
         {
             data.SetInt(1, paused ? 1 : 0);
-            GamesparksManager.Instance.GameSparksRtUnity.SendData(GameOpCodes.APPLICATION_PAUSED, GameSparksRT.DeliveryIntent.RELIABLE, data, others);
+            rtSession.SendData(GameOpCodes.APPLICATION_PAUSED, GameSparksRT.DeliveryIntent.RELIABLE, data, others);
         }
         if (!paused)
         {
@@ -37,7 +38,7 @@ public class ConnectedPlayersChecker : MonoBehaviour
             }
             using (RTData data = RTData.Get())
             {
-                GamesparksManager.Instance.GameSparksRtUnity.SendData(GameOpCodes.SEND_REQUEST_TO_CONNECTED_PLAYERS, GameSparksRT.DeliveryIntent.RELIABLE, data, others);
+                rtSession.SendData(GameOpCodes.SEND_REQUEST_TO_CONNECTED_PLAYERS, GameSparksRT.DeliveryIntent.RELIABLE, data, others);
             }
         }
     }

@@ -107,7 +107,7 @@ public class AccountTests : EngineTest
     public void SpecialGiftIsOfferedUnlessAlreadyTaken(bool alreadyTaken)
     {
         Host.PresetServer();
-        GameSparksServer.Presets["SPECIAL_GIFT"] = new Dictionary<string, object> { { "gift_id", 3 }, { "giftType", "Coins" }, { "amount", 200 }, { "already_taken", alreadyTaken }, { "available_now", true } };
+        OfferGift(alreadyTaken);
         SignIn();
         Assert.Equal(alreadyTaken ? 0 : 1, Popups().Length);
         if (alreadyTaken) return;

@@ -47,6 +47,12 @@ public abstract class EngineTest : IDisposable
         Host.RunUntilReady();
     }
 
+    /// <summary>The server offers a special gift of 200 coins on each visit home.</summary>
+    protected static void OfferGift(bool alreadyTaken = false)
+    {
+        GameSparks.Core.GameSparksServer.Presets["SPECIAL_GIFT"] = new Dictionary<string, object> { { "gift_id", 3 }, { "giftType", "Coins" }, { "amount", 200 }, { "already_taken", alreadyTaken }, { "available_now", true } };
+    }
+
     /// <summary>Clicks the newest shown button of that name; it must take the click.</summary>
     protected static void Press(string button)
     {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using GameSparks.Core;
 using UnityEngine;
@@ -97,7 +96,7 @@ public class MatchTests : EngineTest
     public void LosingTheInternetLeavesARunningMatchWithoutTellingAndHomeWorksAgain()
     {
         InMatch();
-        GameSparksServer.Presets["SPECIAL_GIFT"] = new Dictionary<string, object> { { "gift_id", 3 }, { "giftType", "Coins" }, { "amount", 200 }, { "already_taken", false }, { "available_now", true } };
+        OfferGift();
         Application.internetReachability = NetworkReachability.NotReachable;
         EngineHost.RunFor(14);
         Assert.Equal("1 - Home", SceneManager.GetActiveScene().name);
@@ -108,7 +107,7 @@ public class MatchTests : EngineTest
         EngineHost.RunFor(3.1f);
         Assert.Equal((1, "1"), (GamesparksManager.Instance.MatchesPlayed, Host.Shown("Matches Played")));
         Assert.Equal("OK Popup", Popups().Single().name);
-        GameSparksServer.SendScriptMessage("FriendMatchRequest", new Dictionary<string, object> { { "senderId", "user-2" }, { "displayName", "Rami" } });
+        Host.RamiChallenges();
         EngineHost.RunFor(2.1f);
         Assert.Equal(2, Popups().Length);
         GamesparksManager.Instance.SetGems(20);
