@@ -75,7 +75,7 @@ public class GamesparksManager : MonoBehaviour
 
     private void Start()
     {
-        StartCoroutine(CheckGsAvailability());
+        CoroutineHandler.Instance.PlayCoroutineWithCondition(() => StartCoroutine(CheckGsAvailability()), () => GS.Authenticated);
         ScriptMessage.Listener += OnMessageReceived;
     }
 
@@ -491,7 +491,7 @@ public class GamesparksManager : MonoBehaviour
         var newMatches = newAccount ? wins : MatchesWon + wins;
         new LogEventRequest()
             .SetEventKey("SET_WINS")
-            .SetEventAttribute("wins", MatchesWon + wins)
+            .SetEventAttribute("wins", newMatches)
             .Send((response) =>
             {
                 if (!response.HasErrors)
@@ -634,9 +634,9 @@ public class GamesparksManager : MonoBehaviour
         {
             if (!response.HasErrors)
             {
-                int serverVersion = int.Parse(response.ScriptData.GetString("version").Replace(".", ""));
-                int minimumVersion = int.Parse(response.ScriptData.GetString("minimumVersion").Replace(".", ""));
-                int currentVersion = int.Parse(Application.version.Replace(".", ""));
+                Version serverVersion = new Version(response.ScriptData.GetString("version"));
+                Version minimumVersion = new Version(response.ScriptData.GetString("minimumVersion"));
+                Version currentVersion = new Version(Application.version);
                 if (currentVersion < serverVersion)
                 {
                     int forceUpdate = currentVersion < minimumVersion ? 1 : 0;

@@ -84,13 +84,15 @@ public class GlobalWayPoint : MonoBehaviour
         Vector2 startPosition = token.transform.position;
         int wayPointIndex = token.currentWayPointIndex;
 
-        // Stops once the token has moved on from this square.
+        // Stops once the token has moved on from this square; else it ends on the target.
         while (Time.time <= startTime + duration && token.currentWayPointIndex == wayPointIndex)
         {
             float t = (Time.time - startTime) / duration;
             token.transform.position = Vector2.Lerp(startPosition, targetPosition, t);
             yield return null;
         }
+        if (token.currentWayPointIndex == wayPointIndex)
+            token.transform.position = targetPosition;
     }
     void SetTokenOut(Token token)
     {

@@ -15,14 +15,16 @@ public class InternetConnectionChecker : MonoBehaviour
 
     private Popup activePopup = null;
 
+    private Coroutine leaveMatchTimer;
+
     public bool ConnectionAvailabe
     {
         get { return !noConnection; }
     }
 
     /// <summary>
-    /// The first instance survives scene loads; later copies destroy themselves but still subscribe
-    /// to scene loads.
+    /// The first instance survives scene loads and subscribes to them; later copies destroy
+    /// themselves.
     /// </summary>
     private void Awake()
     {
@@ -33,20 +35,25 @@ public class InternetConnectionChecker : MonoBehaviour
             DontDestroyOnLoad(gameObject);
         }
         else
+        {
             Destroy(gameObject);
+            return;
+        }
 
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     /// <summary>
     /// Popups live on PopupSystem's canvas, which survives scene loads, so the old popup is
-    /// destroyed here; the state resets and a still-missing connection shows a new popup.
+    /// destroyed here with its timer; the state resets and a still-missing connection shows a new
+    /// popup.
     /// </summary>
     private void OnSceneLoaded(UnityEngine.SceneManagement.Scene arg0, LoadSceneMode arg1)
     {
         if (activePopup)
         {
             Destroy(activePopup.gameObject);
+            StopCoroutine(leaveMatchTimer);
         }
         activePopup = null;
         noConnection = false;
@@ -67,15 +74,16 @@ public class InternetConnectionChecker : MonoBehaviour
             if (Application.internetReachability == NetworkReachability.NotReachable && !noConnection)
             {
                 activePopup = PopupSystem.Instance.ShowPopup(PopupTypes.NoBtns, "", "InternetDisconnect");
-                StartCoroutine(StartLeaveMatchTimer(Time.time));
+                leaveMatchTimer = StartCoroutine(StartLeaveMatchTimer(Time.time));
                 noConnection = true;
             }
             else if (Application.internetReachability != NetworkReachability.NotReachable)
             {
-                // The flag only clears when a popup exists to close.
+                // The flag only clears when a popup exists to close; the outage's timer stops with it.
                 if (activePopup)
                 {
                     Destroy(activePopup.gameObject);
+                    StopCoroutine(leaveMatchTimer);
                     noConnection = false;
                 }
             }

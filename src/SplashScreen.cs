@@ -35,13 +35,13 @@ public class SplashScreen : MonoBehaviour
         else
         {
             Destroy(this.gameObject);
+            return;
         }
 
         splah_IMG = splashScreen.GetComponent<Image>();
         splashScreenAnimatedElement = splashScreen.GetComponent<AiryUIAnimatedElement>();
 
-        // Subscribed in Awake, so a duplicate that is about to be destroyed also registers this
-        // handler.
+        // Subscribed in Awake by the instance that stays; a duplicate returns before it.
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 

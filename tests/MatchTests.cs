@@ -98,7 +98,13 @@ public class MatchTests : EngineTest
         InMatch();
         OfferGift();
         Application.internetReachability = NetworkReachability.NotReachable;
-        EngineHost.RunFor(14);
+        EngineHost.RunFor(3.1f);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        EngineHost.RunFor(3.1f);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        EngineHost.RunFor(7.2f);
+        Assert.Equal(MatchStatus.Running, MatchController.Instance.matchStatus);
+        EngineHost.RunFor(7);
         Assert.Equal("1 - Home", SceneManager.GetActiveScene().name);
         Assert.Empty(Sent(GameOpCodes.PLAYER_LEAVE_MATCH));
         Assert.Equal(MatchStatus.idle, MatchController.Instance.matchStatus);

@@ -158,6 +158,7 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
     }
 
     public class YieldInstruction { }
