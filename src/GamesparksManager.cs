@@ -192,39 +192,39 @@ public class GamesparksManager : MonoBehaviour
             Debug.Log("Packet recived with op code = " + packet.OpCode);
             switch (packet.OpCode)
             {
-                case 1:
+                case GameOpCodes.SEND_TOKEN_DATA:
                     TokenMovement.Instance.ReceiveTokenData(packet);
                     break;
-                case 2:
+                case GameOpCodes.PLAYER_TURN_CHANGE:
                     GameManager.Instance.RecieveChangeTurn(false);
                     break;
-                case 3:
+                case GameOpCodes.ALL_TOKENS_REACHED_DESTINATION:
                     GameManager.Instance.OnServerPlayerWin(packet);
                     break;
-                case 4:
+                case GameOpCodes.PLAYER_LEAVE_MATCH:
                     OnPlayerDisconnected(packet.Sender, 3f, "player leave");
                     break;
-                case 5:
+                case GameOpCodes.SEND_BET:
                     BetController.Instance.RecieveBet(packet);
                     break;
-                case 7:
+                case GameOpCodes.BONUS_ROLL:
                     CountDownController.Instance.StartTimer();
                     break;
-                case 8:
+                case GameOpCodes.CURRENT_ROLL:
                     RollManager.Instance.ReceiveServerPlayerRoll(packet);
                     var player = AllPlayers.Instance.GetPlayer(packet.Sender);
                     player.NumberOfTurnsNotPlayed = 0;
                     break;
-                case 9:
+                case GameOpCodes.SEND_EMOJI:
                     ChatManager.Instance.RecieveEmoji(packet);
                     break;
-                case 11:
+                case GameOpCodes.SEND_REQUEST_TO_CONNECTED_PLAYERS:
                     ConnectedPlayersChecker.Instance.Recieve(packet);
                     break;
-                case 12:
+                case GameOpCodes.SEND_IM_CONNECTED:
                     ConnectedPlayersChecker.Instance.GetResponse(packet.Sender);
                     break;
-                case 13:
+                case GameOpCodes.APPLICATION_PAUSED:
                     if (packet.Data.GetInt(1) == 0)
                     {
                         OnPlayerConnected(packet.Sender);
