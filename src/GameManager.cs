@@ -125,10 +125,10 @@ public class GameManager : MonoBehaviour
         if (sendToServer)
         {
             AudioManager.Instance.Play("Turn Ended");
-            using (RTData data1 = RTData.Get())
+            using (RTData data = RTData.Get())
             {
-                data1.SetInt(1u, 1);
-                GamesparksManager.Instance.GameSparksRtUnity.SendData((int)GameOpCodes.PLAYER_TURN_CHANGE, GameSparksRT.DeliveryIntent.RELIABLE, data1, AllPlayers.Instance.PlayersInMatchPeerIDs);
+                data.SetInt(1, 1);
+                GamesparksManager.Instance.GameSparksRtUnity.SendData(GameOpCodes.PLAYER_TURN_CHANGE, GameSparksRT.DeliveryIntent.RELIABLE, data, AllPlayers.Instance.PlayersInMatchPeerIDs);
             }
             
             RecieveChangeTurn(false);
@@ -194,9 +194,9 @@ public class GameManager : MonoBehaviour
         AudioManager.Instance.Play("Winner");
 
         #region Send OpCode To Other Players that you won
-        using (RTData data1 = RTData.Get())
+        using (RTData data = RTData.Get())
         {
-            GamesparksManager.Instance.GameSparksRtUnity.SendData((int)GameOpCodes.ALL_TOKENS_REACHED_DESTINATION, GameSparksRT.DeliveryIntent.RELIABLE, data1, AllPlayers.Instance.PlayersInMatchPeerIDs);
+            GamesparksManager.Instance.GameSparksRtUnity.SendData(GameOpCodes.ALL_TOKENS_REACHED_DESTINATION, GameSparksRT.DeliveryIntent.RELIABLE, data, AllPlayers.Instance.PlayersInMatchPeerIDs);
         }
         #endregion
 

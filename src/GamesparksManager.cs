@@ -291,7 +291,6 @@ public class GamesparksManager : MonoBehaviour
     
     private void GetGems()
     {
-        int gems = 0;
         GemsSet = false;
         new LogEventRequest().SetEventKey("GET_GEMS").Send((response) =>
         {
@@ -305,8 +304,7 @@ public class GamesparksManager : MonoBehaviour
                     return;
                 }
 
-                gems = response.ScriptData.GetInt("gems").Value;
-                GemsNumber = gems;
+                GemsNumber = response.ScriptData.GetInt("gems").Value;
                 if (gems_TXT)
                 {
                     gems_TXT.text = GemsNumber.ToString();
@@ -368,7 +366,6 @@ public class GamesparksManager : MonoBehaviour
 
     private void GetCoins()
     {
-        int coins = 0;
         CoinsSet = false;
         new LogEventRequest().SetEventKey("GET_COINS").Send((response) =>
         {
@@ -382,8 +379,7 @@ public class GamesparksManager : MonoBehaviour
                     return;
                 }
 
-                coins = response.ScriptData.GetInt("coins_number").Value;
-                CoinsNumber = coins;
+                CoinsNumber = response.ScriptData.GetInt("coins_number").Value;
                 if (coins_TXT)
                 {
                     coins_TXT.text = CoinsNumber.ToString();

@@ -33,18 +33,17 @@ public class ParticleManager : MonoBehaviour
 
     public void PlayParticle(ParticleTypes particleType, Vector3 position)
     {
-        GameObject tempGO;
         // A value outside the three enum members instantiates nothing.
         switch (particleType)
         {
             case ParticleTypes.EleminateToken:
-                tempGO = Instantiate(eleminateTokenParticle, position, Quaternion.identity);
+                Instantiate(eleminateTokenParticle, position, Quaternion.identity);
                 break;
             case ParticleTypes.TokenEleminated:
-                tempGO = Instantiate(tokenEleminatedParticle, position, Quaternion.identity);
+                Instantiate(tokenEleminatedParticle, position, Quaternion.identity);
                 break;
             case ParticleTypes.Win:
-                tempGO = Instantiate(winParticle, position, Quaternion.identity);
+                Instantiate(winParticle, position, Quaternion.identity);
                 break;
         }
        

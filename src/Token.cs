@@ -89,9 +89,9 @@ public class Token : MonoBehaviour
         animator = GetComponent<Animator>();
         collider = GetComponent<Collider2D>();
         OnTokenUnblocked = new UnityEvent();
-        OnTokenUnblocked.AddListener(new UnityAction(Unblock));
+        OnTokenUnblocked.AddListener(Unblock);
         OnTokenBlocked = new UnityEvent();
-        OnTokenBlocked.AddListener(new UnityAction(Block));
+        OnTokenBlocked.AddListener(Block);
     }
     void Start()
     {
