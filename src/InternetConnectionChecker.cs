@@ -48,7 +48,7 @@ public class InternetConnectionChecker : MonoBehaviour
     /// destroyed here with its timer; the state resets and a still-missing connection shows a new
     /// popup.
     /// </summary>
-    private void OnSceneLoaded(UnityEngine.SceneManagement.Scene arg0, LoadSceneMode arg1)
+    private void OnSceneLoaded(Scene scene, LoadSceneMode loadMode)
     {
         if (activePopup)
         {

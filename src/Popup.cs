@@ -78,26 +78,23 @@ public class Popup : MonoBehaviour
     {
         if (ok_BTN)
         {
-        Text tempText       = ok_BTN.GetComponentInChildren<Text>();
-        string keyName      = tempText.text;
-        tempText.text       = LanguageDeserializer.FindRecordValue(keyName);
+        Text okText = ok_BTN.GetComponentInChildren<Text>();
+        okText.text = LanguageDeserializer.FindRecordValue(okText.text);
         if (PlayerPrefsController.Language == "ar")
         {
-            tempText.font = LanguageManager.Instance.arabicFont;
+            okText.font = LanguageManager.Instance.arabicFont;
         }
 
         ok_BtnTextSet = true;
         }
         if (cancel_BTN)
         {
-        Text tempText2      = cancel_BTN.GetComponentInChildren<Text>();
-        string keyName2     = tempText2.text;
-
-        tempText2.text      = LanguageDeserializer.FindRecordValue(keyName2);
+        Text cancelText = cancel_BTN.GetComponentInChildren<Text>();
+        cancelText.text = LanguageDeserializer.FindRecordValue(cancelText.text);
 
         if (PlayerPrefsController.Language == "ar")
         {
-            tempText2.font = LanguageManager.Instance.arabicFont;
+            cancelText.font = LanguageManager.Instance.arabicFont;
         }
 
         cancel_BtnTextSet = true;
